@@ -1,0 +1,89 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net.Http;
+using System.Runtime.CompilerServices;
+using System.Windows.Forms;
+
+namespace NCM文件转MP3
+{
+    internal partial class AppStart
+    {
+        private object token;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public AppStart()
+        {
+            Bootstrap.HostState.B9rOU7qzunVxx();
+            token = GetString(446);
+            kFfTNSbCxKLQupgvpX(this);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void init(string urlString, int appId, int appVer)
+        {
+            netTest();
+
+            stopAndUpdate(urlString, appId, appVer);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void stopAndUpdate(string urlString, int appId, int appVer)
+        {
+            FormUrlEncodedContent c = new FormUrlEncodedContent((IEnumerable<KeyValuePair<string, string>>)new Dictionary<string, string>() { { (string)GetString(0), appId.ToString() }, { (string)GetString(16), (string)token }, { (string)GetString(30), appVer.ToString() } });
+            ServiceNCM e = new ServiceNCM();
+            string o = (string)e.getHttpApi(urlString, c);
+            JsonGetAct af = JsonConvert.DeserializeObject<JsonGetAct>(o);
+
+            bool ag = (string)af.is_stop == (string)GetString(48);
+            if (ag)
+            {
+                MessageBox.Show((string)GetString(54));
+                Environment.Exit(0);
+            }
+
+            bool ah = (string)af.is_update == (string)GetString(48);
+            if (!ah)
+            {
+                return;
+            }
+
+            urlString = (string)GetString(68);
+            MessageBox.Show((string)GetString(232));
+            try
+            {
+                Process.Start(urlString);
+            }
+            catch
+            {
+                Process.Start((string)GetString(292), urlString);
+            }
+            Environment.Exit(0);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void netTest()
+        {
+
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public JsonGetAuth getAppAuth(string url, string getAuth, string softKey, int softId, int softVer, string softName, string token)
+        {
+            string c = Environment.GetEnvironmentVariable((string)GetString(320));
+            string e = url + getAuth;
+            FormUrlEncodedContent o = new FormUrlEncodedContent((IEnumerable<KeyValuePair<string, string>>)new Dictionary<string, string>() { { (string)GetString(348), softKey }, { (string)GetString(368), softId.ToString() }, { (string)GetString(386), softVer.ToString() }, { (string)GetString(406), softName }, { (string)GetString(428), c }, { (string)GetString(16), token } });
+            ServiceNCM af = new ServiceNCM();
+            string ag = (string)af.getHttpApi(e, o);
+            JsonGetAuth ah = JsonConvert.DeserializeObject<JsonGetAuth>(ag);
+            return ah;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        internal static object GetString(int c)
+        {
+            return ResourceTable.StringTable.KX0HrYNeb(c);
+        }
+    }
+}
