@@ -27,7 +27,6 @@ while (true)
         }
         : new { is_auth = "0" };
     byte[] bytes = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(answer));
-    context.Response.ContentType = "application/json";
     context.Response.OutputStream.Write(bytes);
     context.Response.Close();
 }
