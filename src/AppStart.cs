@@ -15,9 +15,8 @@ namespace NCM文件转MP3
         [MethodImpl(MethodImplOptions.NoInlining)]
         public AppStart()
         {
-            Bootstrap.HostState.B9rOU7qzunVxx();
+            Bootstrap.HostState.LoadStrings();
             token = GetString(446);
-            kFfTNSbCxKLQupgvpX(this);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -83,7 +82,7 @@ namespace NCM文件转MP3
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal static object GetString(int c)
         {
-            return ResourceTable.StringTable.KX0HrYNeb(c);
+            return ResourceTable.StringTable.GetString(c);
         }
     }
 }

@@ -3,17 +3,6 @@ using System.IO;
 using System.Text;
 using NCM文件转MP3.ResourceTable;
 
-namespace NCM文件转MP3
-{
-    internal partial class AppStart
-    {
-        // 编译后的构造函数在此调用 object 的构造函数；C# 已自动调用，这里只接收对象
-        private static void kFfTNSbCxKLQupgvpX(object self)
-        {
-        }
-    }
-}
-
 namespace NCM文件转MP3.ResourceTable
 {
     /// <summary>
@@ -23,7 +12,7 @@ namespace NCM文件转MP3.ResourceTable
     {
         internal static byte[] Table;
 
-        internal static object KX0HrYNeb(int id)
+        internal static object GetString(int id)
         {
             return Encoding.Unicode.GetString(Table, id + 4, BitConverter.ToInt32(Table, id));
         }
@@ -46,7 +35,7 @@ namespace NCM文件转MP3.Bootstrap
         /// <summary>
         /// 填充字符串表，只填一次
         /// </summary>
-        internal static void B9rOU7qzunVxx()
+        internal static void LoadStrings()
         {
             if (StringTable.Table != null)
                 return;
