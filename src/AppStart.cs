@@ -30,20 +30,18 @@ namespace NCM文件转MP3
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void stopAndUpdate(string urlString, int appId, int appVer)
         {
-            FormUrlEncodedContent c = new FormUrlEncodedContent((IEnumerable<KeyValuePair<string, string>>)new Dictionary<string, string>() { { (string)GetString(0), appId.ToString() }, { (string)GetString(16), (string)token }, { (string)GetString(30), appVer.ToString() } });
-            ServiceNCM e = new ServiceNCM();
-            string o = (string)e.getHttpApi(urlString, c);
-            JsonGetAct af = JsonConvert.DeserializeObject<JsonGetAct>(o);
+            FormUrlEncodedContent content = new FormUrlEncodedContent(new Dictionary<string, string>() { { (string)GetString(0), appId.ToString() }, { (string)GetString(16), (string)token }, { (string)GetString(30), appVer.ToString() } });
+            ServiceNCM serv = new ServiceNCM();
+            string json = serv.getHttpApi(urlString, content);
+            JsonGetAct act = JsonConvert.DeserializeObject<JsonGetAct>(json);
 
-            bool ag = (string)af.is_stop == (string)GetString(48);
-            if (ag)
+            if (act.is_stop == (string)GetString(48))
             {
                 MessageBox.Show((string)GetString(54));
                 Environment.Exit(0);
             }
 
-            bool ah = (string)af.is_update == (string)GetString(48);
-            if (!ah)
+            if (act.is_update != (string)GetString(48))
             {
                 return;
             }
@@ -70,19 +68,17 @@ namespace NCM文件转MP3
         [MethodImpl(MethodImplOptions.NoInlining)]
         public JsonGetAuth getAppAuth(string url, string getAuth, string softKey, int softId, int softVer, string softName, string token)
         {
-            string c = Environment.GetEnvironmentVariable((string)GetString(320));
-            string e = url + getAuth;
-            FormUrlEncodedContent o = new FormUrlEncodedContent((IEnumerable<KeyValuePair<string, string>>)new Dictionary<string, string>() { { (string)GetString(348), softKey }, { (string)GetString(368), softId.ToString() }, { (string)GetString(386), softVer.ToString() }, { (string)GetString(406), softName }, { (string)GetString(428), c }, { (string)GetString(16), token } });
-            ServiceNCM af = new ServiceNCM();
-            string ag = (string)af.getHttpApi(e, o);
-            JsonGetAuth ah = JsonConvert.DeserializeObject<JsonGetAuth>(ag);
-            return ah;
+            string pcName = Environment.GetEnvironmentVariable((string)GetString(320));
+            FormUrlEncodedContent content = new FormUrlEncodedContent(new Dictionary<string, string>() { { (string)GetString(348), softKey }, { (string)GetString(368), softId.ToString() }, { (string)GetString(386), softVer.ToString() }, { (string)GetString(406), softName }, { (string)GetString(428), pcName }, { (string)GetString(16), token } });
+            ServiceNCM serv = new ServiceNCM();
+            string json = serv.getHttpApi(url + getAuth, content);
+            return JsonConvert.DeserializeObject<JsonGetAuth>(json);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static object GetString(int c)
+        internal static object GetString(int id)
         {
-            return ResourceTable.StringTable.GetString(c);
+            return ResourceTable.StringTable.GetString(id);
         }
     }
 }
