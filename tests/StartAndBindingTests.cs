@@ -9,7 +9,7 @@ using Xunit;
 
 namespace NCM文件转MP3.Tests
 {
-    public class JobTests
+    public class StartAndBindingTests
     {
         // 在 127.0.0.1 上应答一次 answer，返回收到的路径与表单
         private static string Serve(string answer, Action<string> call)
